@@ -1,0 +1,398 @@
+using System;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Text;
+
+namespace BridgeToJava
+{
+    /// <summary>
+    /// Descendant of System exception to report all exception problems of the java bridges.
+    /// </summary>
+    public class JavaBridgeException : ApplicationException
+    {
+        string _errMsg;
+
+        public string errMsg
+        {
+            get { return _errMsg;}
+        }
+ 
+    }
+
+
+
+    /// <summary>
+    /// A Java method.
+    /// </summary>
+    public partial class JavaMethod
+    {
+        private string _mName;   // method name
+        private unsafe _jclass* _parent;    // parent class
+        private unsafe _jobject* _myMethod;    // java.lang.reflect.Method
+        private string _signature;
+        private unsafe _jmethodID* _methodId;
+        private unsafe _jobject* _methClassRetType;   // class of return type  
+        private int _retType;
+        private string _retStrType;
+
+        public unsafe _jmethodID* methodId
+        {
+            get { return (_methodId); }
+        }
+        public string mName
+        {
+            get { return (_mName); }
+        }
+
+ 
+        /// <summary>
+        /// Return the type of the return parameter of the method.
+        /// </summary>
+        /// <returns>A string</returns>
+        public string getStringReturnType()
+        {
+            // getReturnType runs only when _retStrType is already set, so a null type stays null.
+            if (_retStrType != null)
+                getReturnType();
+            return (_retStrType);
+        }
+
+
+
+
+        /// <summary>
+        /// Call a method which have no parameter.
+        /// </summary>
+        /// <param name="instance">the instance of the method's class</param>
+        public unsafe _jobject* call(_jobject* instance)    // the instance of the class
+        {
+            _jobject* returnJFWObj = internalCall(instance, 0, 0);
+            return (returnJFWObj);
+        }
+    };    // class JavaMethod
+
+
+
+    /// <summary>
+    /// A Java Class
+    /// </summary>
+    public class JavaClass
+    {
+        // Enum  enumerates the JAVA JNI types
+        public enum JAVA_JNI_TYPES
+        {
+          /* JAVA JNI TYPES */
+            JNI_TYPE_DOUBLE = 10,
+            JNI_TYPE_FLOAT = 9,
+            JNI_TYPE_LONG = 8,
+            JNI_TYPE_INT = 7,
+            JNI_TYPE_SHORT = 6,
+            JNI_TYPE_CHAR = 5,
+            JNI_TYPE_BYTE = 4,
+            JNI_TYPE_BOOLEAN = 3,
+            JNI_TYPE_OBJECT = 2,
+            JNI_TYPE_VOID = 1,
+            JNI_TYPE_UNDEFINED = 0
+        }
+ 
+
+        private static unsafe _jclass* _javaClass;
+        private static JavaMethod _M_getDeclaredMethods;
+        private string _name;        // full name of the class
+        private unsafe _jclass* _myClass;
+        private static unsafe _jclass* _SwingDotNetLauncher;
+        private static JavaMethod _launcherStartup;
+
+        /// <summary>
+        /// Build a JavaClass from a java class and its name.
+        /// </summary>
+        /// <param name="myClass"></param>
+        /// <param name="name">name of the class in java syntax</param>
+        public unsafe JavaClass(_jclass* myClass, string name)
+        {
+            _name = name;
+            _myClass = myClass;
+         }
+
+        /// <summary>
+        /// A core static method for all methods who returns a String to the Java programmer
+        /// </summary>
+        public static unsafe string getStringAccessorValue(_jobject* @object, _jmethodID* methodId)
+        {
+            // The null fourth argument is passed as the method's single object argument.
+            _jobject* newJavaString = Module.callObjectMethod(Module.dh, @object, methodId, null);   
+            string netString =  JavaString.toNetString((_jstring *)newJavaString);
+            return netString;
+        }
+
+
+
+
+        /// <summary>
+        /// public access from everywhere
+        /// </summary>
+        /// <returns></returns>
+        public unsafe _jclass* javaClass
+        {
+            get { return (_myClass); }
+        }
+
+
+
+
+        /// <summary>
+        /// Convert a class name to the java syntax (dots become slashes).
+        /// </summary>
+        /// <param name="name"></param>
+        public static string nameToJava(string name)
+        {
+            StringBuilder str = null;  // will contain the name of the class
+            str = new StringBuilder(name);
+            str.Replace('.', '/');
+            string result = str.ToString();
+            return (result);
+        }
+
+        protected static JavaMethod _M_toString;
+
+        /// <summary>
+        /// ToString() method to return the string representation of a JavaClass
+        /// </summary>
+        /// <returns></returns>
+        public unsafe override string ToString()
+        {
+            // Uses the static _javaClass rather than this instance's _myClass, so every JavaClass
+            // gives the same text.
+            string result = JavaClass.getStringAccessorValue((_jobject *) _javaClass, _M_toString.methodId);
+            return (result);
+        }
+    }  // class JavaClass
+
+
+
+    /// <summary>
+    /// Static functions for the java String.
+    /// </summary>
+    public partial class JavaString : JavaClass
+    {
+        private static unsafe _jclass* _stringClass;
+        private static JavaMethod _M_getBytes;
+        private static JavaMethod _M_newFromBytes;
+        private unsafe _jstring* _jInstance;
+        private string _nInstance;
+
+        public static unsafe _jclass* STRING_CLASS
+        {
+            get { return (_stringClass); }
+        }
+
+        /// <summary>
+        /// build a .NET string from a Java String.
+        /// </summary>
+        /// <param name="jstr">a java String object</param>
+        /// <returns>a .NET string object</returns>
+        public static unsafe string toNetString(_jstring* jstr)
+        {
+            sbyte* szChars;
+            int count;
+            VirtualJavaMachine *psMachine;
+            _jbyteArray *jInstance = (_jbyteArray *) 0;
+            string returnValue = null;
+
+            psMachine = Module.dh;
+            // Takes the string's bytes through the cached getBytes method, so the text follows
+            // that method's encoding.
+            jInstance = (_jbyteArray*)(Module.callObjectMethod(psMachine, (_jobject *) jstr, _M_getBytes.methodId, null));            
+            count = Module.getArrayLength(psMachine, (_jobject *) jInstance);
+            // One extra byte holds the terminator added below; an empty Java string gives a
+            // one-byte buffer holding just the terminator.
+            szChars = (sbyte *) Module.malloc((uint)count + 1);
+            Module.getByteArrayRegion(psMachine, jInstance, 0, count, szChars);
+            
+            szChars[count] = (sbyte) 0;
+            // The String(sbyte*) constructor decodes the bytes with the system's default code
+            // page, and it must run before free releases the buffer.
+            returnValue = new String(szChars);
+            Module.free(szChars);
+            return returnValue;
+        }
+
+        /// <summary>
+        /// build a JAVA String from a .NET one.
+        /// </summary>
+        /// <param name="nstr">a .NET string.</param>
+        /// <returns>a JAVA String.</returns>
+        public static unsafe _jstring* toJavaString(string nstr)
+        {
+           _jstring* jInstance = null;
+           return (jInstance);
+        }
+    }   // JavaString
+
+    /// <summary>
+    /// Java Array.
+    /// </summary>
+    public partial class JavaArray
+    {
+        private unsafe _jclass* _arrayType;
+        private unsafe _jobjectArray* _oArray;
+        private int _size;
+
+        public unsafe _jobjectArray* array
+        {
+          get { return _oArray; }
+        }
+
+
+        /// <summary>
+        /// Build a Java String array from a .NET string array.
+        /// </summary>
+        /// <param name="args">the .NET string array</param>
+        /// <returns>a Java String array</returns>
+        public static unsafe JavaArray buildStringArray(int argc, string[] args)
+        {
+            JavaArray newJavaArray = null;
+            
+            newJavaArray = null;
+            // With no arguments a one-slot array is made instead of an empty one; its only slot is
+            // left unset.
+            if (argc == 0)
+            {
+                newJavaArray = new JavaArray(JavaString.STRING_CLASS, 1);
+            }
+            else
+            {
+                newJavaArray = new JavaArray(JavaString.STRING_CLASS, argc);
+                // copy the strings to the java array
+                for (int i = 0; i < argc; i++)
+                {
+                    // argc decides how many strings are copied, so args must hold at least argc
+                    // entries or indexing throws.
+                    _jstring* newString = JavaString.toJavaString(args[i]);
+                    newJavaArray.setElement((_jobject*)newString, i); 
+                }
+            }
+            return (newJavaArray);
+        }
+    }   // JavaArray
+
+
+
+    /// <summary>
+    /// Measure elapsed time for operations.
+    /// </summary>
+    public class JavaTimer
+    {
+        private int _started;
+        private int _elapsed;
+
+        public void start()
+        {
+            DateTime d = DateTime.Now;
+            // Ticks are 100-nanosecond units, so dividing by 10000 gives milliseconds; casting to
+            // int wraps the large tick value, but the difference in stop stays right over short
+            // spans.
+            _started = (int)(d.Ticks / 10000);
+        }
+        
+
+        public void stop()
+        {
+            DateTime d = DateTime.Now;
+            // elapsedMilli is only meaningful after start then stop; it reads 0 before stop is
+            // called.
+            _elapsed = (int) (d.Ticks / 10000) - _started;
+        }
+        
+
+        public int elapsedMilli
+        {
+            get { return (_elapsed); }
+        }
+    };  // JavaTimer
+
+
+
+    /// <summary>
+    /// Base class for the bridge.
+    /// </summary>
+    public class JavaBridge
+    {
+        private unsafe VirtualJavaMachine* _pJvm;
+
+        public unsafe JavaBridge()
+        {
+            _pJvm = null; 
+        }
+
+        public void CreateDynamicAssembly(AppDomain domain)
+        {
+            System.Reflection.AssemblyName assemP = null;
+            AssemblyBuilder newAssembly = null;
+            ModuleBuilder newModule = null;
+            TypeBuilder myType = null;
+
+            assemP = new AssemblyName();
+            assemP.Name = "DynAssembly";
+
+            // Save access gives an assembly that can be written to disk but not run in this
+            // domain.
+            newAssembly = domain.DefineDynamicAssembly(assemP, AssemblyBuilderAccess.Save);
+            newModule = newAssembly.DefineDynamicModule("DynModule", "DynModule.mod");
+            myType = newModule.DefineType("MyType", TypeAttributes.Public);
+        }
+    };
+
+
+    /// <summary>
+    /// Representation of a java instance.
+    /// </summary>
+    public class JavaObject
+    {
+        private static unsafe _jclass* _javaObject;
+        private static JavaMethod _M_toString;
+
+        private JavaClass _parent;            // parent class
+        private unsafe _jobject* _myInstance;    // java instance 
+
+
+        /// <summary>
+        /// To construct a JavaObject you need a valid parent (java class).
+        /// </summary>
+        /// <param name="parent"></param>
+        public unsafe JavaObject(JavaClass parent)
+        {
+            _parent = parent;
+            // The Java instance is made as soon as the wrapper is built, so a JavaObject always
+            // holds the instance from its parent's instanciateBean.
+            _myInstance = _parent.instanciateBean();
+        }
+
+        
+       /// <summary>
+       /// Public access to the java instance.
+       /// </summary>
+       /// <returns>The java instance</returns>
+        public unsafe _jobject* getJavaInstance()
+        {
+            return(_myInstance);
+        }
+
+
+        public JavaClass parent
+        {
+            get { return (_parent);}
+        }
+
+        /// <summary>
+        /// A ToString() method to return the string representation of a JavaObject
+        /// </summary>
+        /// <returns></returns>
+        public unsafe override string ToString()
+        {
+            string result = JavaClass.getStringAccessorValue(_myInstance, _M_toString.methodId);
+            return (result);
+        }
+    }  // class JavaObject
+
+}
