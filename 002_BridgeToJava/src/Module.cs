@@ -15,6 +15,7 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
+    [DllImport("libc", EntryPoint = "malloc")]
     public static unsafe extern void* @new(uint p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -31,10 +32,12 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
+    [DllImport("libc", EntryPoint = "free")]
     public static unsafe extern void delete(void*p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
+    [DllImport("libc")]
     public static unsafe extern sbyte* strcpy(sbyte* p0, sbyte* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -43,10 +46,12 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
+    [DllImport("libc")]
     public static unsafe extern void free(void*p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
+    [DllImport("libc")]
     public static unsafe extern void* malloc(uint p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -55,10 +60,12 @@ internal partial class Module
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
+    [DllImport("libc")]
     public static unsafe extern void* memset(void*p0, int p1, uint p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
+    [DllImport("libc")]
     public static unsafe extern uint strlen(sbyte* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -69,13 +76,13 @@ internal partial class Module
     {
       // Every JNI wrapper reads the environment pointer at offset 196 of the machine block and
       // passes it first; the trailing 0 asks for no initial element value.
-      _jobjectArray* result = dm(*(int*) ((nint) self + 196), size, type, 0);
+      _jobjectArray* result = dm(*(nint*) ((nint) self + 196), size, type, 0);
       return result;
     }
 
     public static unsafe void setObjectArrayElement(VirtualJavaMachine*self, _jobjectArray*array, int pos, _jobject*element)
     {
-      dn(*(int*) ((nint) self + 196), array, pos, element);
+      dn(*(nint*) ((nint) self + 196), array, pos, element);
     }
 
     public static unsafe sbyte* getVmErrorMessage(VmError*self)
@@ -107,104 +114,104 @@ internal partial class Module
 
     public static unsafe _jthrowable* exceptionOccurred(VirtualJavaMachine*self)
     {
-      _jthrowable* result = dx(*(int*) ((nint) self + 196));
+      _jthrowable* result = dx(*(nint*) ((nint) self + 196));
       return result;
     }
 
     public static unsafe void exceptionClear(VirtualJavaMachine*self)
     {
-      dy(*(int*) ((nint) self + 196));
+      dy(*(nint*) ((nint) self + 196));
     }
 
     public static unsafe _jobject* newObject(VirtualJavaMachine*self, _jclass*classz, _jmethodID*constructor, sbyte*args)
     {
-      _jobject* result = dz(*(int*) ((nint) self + 196), classz, constructor, args);
+      _jobject* result = dz(*(nint*) ((nint) self + 196), classz, constructor, args);
       return result;
     }
 
     public static unsafe _jmethodID* getMethodId(VirtualJavaMachine*self, _jclass*classz, sbyte*pMName, sbyte*sig)
     {
-      _jmethodID* result = eb(*(int*) ((nint) self + 196), classz, pMName, sig);
+      _jmethodID* result = eb(*(nint*) ((nint) self + 196), classz, pMName, sig);
       return result;
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId)
     {
-      _jobject* result = fi(*(int*) ((nint) self + 196), @object, methodId);
+      _jobject* result = fi(*(nint*) ((nint) self + 196), @object, methodId);
       return result;
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1)
     {
-      _jobject* result = fi(*(int*) ((nint) self + 196), @object, methodId, parm1);
+      _jobject* result = fi(*(nint*) ((nint) self + 196), @object, methodId, parm1);
       return result;
     }
 
     public static unsafe void callStaticVoidMethod(VirtualJavaMachine*self, _jclass*clazz, _jmethodID*methodId, _jobject*parm1)
     {
-      fj(*(int*) ((nint) self + 196), clazz, methodId, parm1);
+      fj(*(nint*) ((nint) self + 196), clazz, methodId, parm1);
     }
 
     public static unsafe _jclass* getObjectClass(VirtualJavaMachine*self, _jobject*@object)
     {
-      _jclass* result = ea(*(int*) ((nint) self + 196), @object);
+      _jclass* result = ea(*(nint*) ((nint) self + 196), @object);
       return result;
     }
 
     public static unsafe int getArrayLength(VirtualJavaMachine*self, _jobject*array)
     {
-      int result = ec(*(int*) ((nint) self + 196), (_jarray*) array);
+      int result = ec(*(nint*) ((nint) self + 196), (_jarray*) array);
       return result;
     }
 
     public static unsafe _jobject* getObjectArrayElement(VirtualJavaMachine*self, _jobject*array, int pos)
     {
-      _jobject* result = ed(*(int*) ((nint) self + 196), (_jobjectArray*) array, pos);
+      _jobject* result = ed(*(nint*) ((nint) self + 196), (_jobjectArray*) array, pos);
       return result;
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1, _jobject*parm2)
     {
-      _jobject* result = fi(*(int*) ((nint) self + 196), @object, methodId, parm1, parm2);
+      _jobject* result = fi(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2);
       return result;
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1, _jobject*parm2, _jobject*parm3)
     {
-      _jobject* result = fi(*(int*) ((nint) self + 196), @object, methodId, parm1, parm2, parm3);
+      _jobject* result = fi(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2, parm3);
       return result;
     }
 
     public static unsafe void callVoidMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId)
     {
-      fk(*(int*) ((nint) self + 196), @object, methodId);
+      fk(*(nint*) ((nint) self + 196), @object, methodId);
     }
 
     public static unsafe void callVoidMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1)
     {
-      fk(*(int*) ((nint) self + 196), @object, methodId, parm1);
+      fk(*(nint*) ((nint) self + 196), @object, methodId, parm1);
     }
 
     public static unsafe void callVoidMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1, _jobject*parm2)
     {
-      fk(*(int*) ((nint) self + 196), @object, methodId, parm1, parm2);
+      fk(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2);
     }
 
     public static unsafe _jmethodID* fromReflectedMethod(VirtualJavaMachine*self, _jobject*method)
     {
-      _jmethodID* result = en(*(int*) ((nint) self + 196), method);
+      _jmethodID* result = en(*(nint*) ((nint) self + 196), method);
       return result;
     }
 
     public static unsafe _jobject* toReflectedMethod(VirtualJavaMachine*self, _jclass*cls, _jmethodID*methodId)
     {
-      _jobject* result = eo(*(int*) ((nint) self + 196), cls, methodId, 0);
+      _jobject* result = eo(*(nint*) ((nint) self + 196), cls, methodId, 0);
       return result;
     }
 
     public static unsafe void getByteArrayRegion(VirtualJavaMachine*self, _jbyteArray*array, int start, int len, sbyte*buff)
     {
-      es(*(int*) ((nint) self + 196), array, start, len, buff);
+      es(*(nint*) ((nint) self + 196), array, start, len, buff);
     }
 
     /// <summary>
@@ -251,7 +258,7 @@ internal partial class Module
 
     public static unsafe _jmethodID* getStaticMethodId(VirtualJavaMachine*self, _jclass*classz, sbyte*pMName, sbyte*sig)
     {
-      _jmethodID* result = ev(*(int*) ((nint) self + 196), classz, pMName, sig);
+      _jmethodID* result = ev(*(nint*) ((nint) self + 196), classz, pMName, sig);
       return result;
     }
 
@@ -266,10 +273,10 @@ internal partial class Module
 
     public static unsafe void destroyVirtualJavaMachine(VirtualJavaMachine*self)
     {
-      // Offset 200 holds the virtual machine handle; zero means none was created, so nothing is
+      // Offset 204 holds the virtual machine handle; zero means none was created, so nothing is
       // destroyed.
-      if (*(int*) ((nint) self + 200) != 0)
-        fd(*(int*) ((nint) self + 200));
+      if (*(nint*) ((nint) self + 204) != 0)
+        fd(*(nint*) ((nint) self + 204));
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace cstester
                                         // One timer is reused for every step, so each elapsed
                                         // value must be read before the next start.
                                         cp.start();	
-				jb.init(@"C:\jdk1.2.2\jre\bin\classic\jvm.dll", strCP);
+				jb.init(System.Configuration.ConfigurationSettings.AppSettings["CsTester.JvmPath"] ?? @"C:\jdk1.2.2\jre\bin\classic\jvm.dll", strCP);
                                         cp.stop();
 				Console.WriteLine("JVM loaded in {0} ms", cp.elapsedMilli);
 				

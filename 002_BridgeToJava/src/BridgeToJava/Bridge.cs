@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Runtime.InteropServices;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Text;
@@ -16,7 +18,11 @@ namespace BridgeToJava
         {
             get { return _errMsg;}
         }
- 
+
+        public JavaBridgeException(string errMsg) : base(errMsg)
+        {
+            _errMsg = errMsg;
+        }
     }
 
 
@@ -51,8 +57,8 @@ namespace BridgeToJava
         /// <returns>A string</returns>
         public string getStringReturnType()
         {
-            // getReturnType runs only when _retStrType is already set, so a null type stays null.
-            if (_retStrType != null)
+            // The type is looked up on the first call and kept.
+            if (_retStrType == null)
                 getReturnType();
             return (_retStrType);
         }
@@ -114,6 +120,35 @@ namespace BridgeToJava
             _myClass = myClass;
          }
 
+        internal static unsafe void initClassCache(JavaBridge bridge)
+        {
+            _javaClass = bridge.loadClass("java.lang.Class").javaClass;
+            _M_toString = new JavaMethod(_javaClass, "toString", "()Ljava/lang/String;");
+            _M_getDeclaredMethods = new JavaMethod(_javaClass, "getDeclaredMethods", "()[Ljava/lang/reflect/Method;");
+        }
+
+        /// <summary>
+        /// The methods that the class itself declares, through java.lang.Class.getDeclaredMethods.
+        /// </summary>
+        public unsafe ArrayList introspectMethods()
+        {
+            ArrayList methods = new ArrayList();
+            _jobject* array = Module.callObjectMethod(Module.dh, (_jobject*) _myClass, _M_getDeclaredMethods.methodId);
+            int count = Module.getArrayLength(Module.dh, array);
+            for (int i = 0; i < count; i++)
+                methods.Add(new JavaMethod(_myClass, Module.getObjectArrayElement(Module.dh, array, i)));
+            return methods;
+        }
+
+        /// <summary>
+        /// A new instance made by the class's no-argument constructor.
+        /// </summary>
+        public unsafe _jobject* instanciateBean()
+        {
+            JavaMethod constructor = new JavaMethod(_myClass, "<init>", "()V");
+            return Module.newObject(Module.dh, _myClass, constructor.methodId, null);
+        }
+
         /// <summary>
         /// A core static method for all methods who returns a String to the Java programmer
         /// </summary>
@@ -161,9 +196,7 @@ namespace BridgeToJava
         /// <returns></returns>
         public unsafe override string ToString()
         {
-            // Uses the static _javaClass rather than this instance's _myClass, so every JavaClass
-            // gives the same text.
-            string result = JavaClass.getStringAccessorValue((_jobject *) _javaClass, _M_toString.methodId);
+            string result = JavaClass.getStringAccessorValue((_jobject *) _myClass, _M_toString.methodId);
             return (result);
         }
     }  // class JavaClass
@@ -225,6 +258,13 @@ namespace BridgeToJava
         public static unsafe _jstring* toJavaString(string nstr)
         {
            _jstring* jInstance = null;
+           // The bytes follow the default code page, as toNetString reads them back.
+           IntPtr szChars = Marshal.StringToHGlobalAnsi(nstr);
+           int count = (int) Module.strlen((sbyte*) szChars);
+           _jbyteArray* bytes = Module.newByteArray(Module.dh, count);
+           Module.setByteArrayRegion(Module.dh, bytes, 0, count, (sbyte*) szChars);
+           Marshal.FreeHGlobal(szChars);
+           jInstance = (_jstring*) Module.newObject(Module.dh, _stringClass, _M_newFromBytes.methodId, (sbyte*) &bytes);
            return (jInstance);
         }
     }   // JavaString
@@ -254,11 +294,10 @@ namespace BridgeToJava
             JavaArray newJavaArray = null;
             
             newJavaArray = null;
-            // With no arguments a one-slot array is made instead of an empty one; its only slot is
-            // left unset.
+            // With no arguments the array is empty.
             if (argc == 0)
             {
-                newJavaArray = new JavaArray(JavaString.STRING_CLASS, 1);
+                newJavaArray = new JavaArray(JavaString.STRING_CLASS, 0);
             }
             else
             {
@@ -325,6 +364,46 @@ namespace BridgeToJava
             _pJvm = null; 
         }
 
+        /// <summary>
+        /// Starts the JVM from its library, with the class path when one is given. A failure throws
+        /// JavaBridgeException with the reason.
+        /// </summary>
+        public unsafe void init(string jvmPath, string classPath)
+        {
+            IntPtr pPath = Marshal.StringToHGlobalAnsi(jvmPath);
+            IntPtr pClassPath = Marshal.StringToHGlobalAnsi(classPath);
+            _pJvm = (VirtualJavaMachine*) Module.JVMcreate((sbyte*) pPath, (sbyte*) pClassPath);
+            Marshal.FreeHGlobal(pPath);
+            Marshal.FreeHGlobal(pClassPath);
+            if (Module.JVMsucceeded(_pJvm) == 0)
+            {
+                string reason = new string(Module.JVMgetErrorMessage(_pJvm));
+                Module.JVMterminate(_pJvm);
+                _pJvm = null;
+                throw new JavaBridgeException(reason);
+            }
+            Module.dh = _pJvm;
+            JavaClass.initClassCache(this);
+            JavaString.initStringCache(this);
+            JavaObject.initObjectCache(this);
+        }
+
+        /// <summary>
+        /// Loads a class by its name in java syntax; an unknown class gives null.
+        /// </summary>
+        public unsafe JavaClass loadClass(string name)
+        {
+            IntPtr pName = Marshal.StringToHGlobalAnsi(name);
+            _jclass* myClass = Module.findClass(Module.dh, (sbyte*) pName);
+            Marshal.FreeHGlobal(pName);
+            if (myClass == null)
+            {
+                Module.exceptionClear(Module.dh);
+                return null;
+            }
+            return new JavaClass(myClass, name);
+        }
+
         public void CreateDynamicAssembly(AppDomain domain)
         {
             System.Reflection.AssemblyName assemP = null;
@@ -354,6 +433,12 @@ namespace BridgeToJava
 
         private JavaClass _parent;            // parent class
         private unsafe _jobject* _myInstance;    // java instance 
+
+        internal static unsafe void initObjectCache(JavaBridge bridge)
+        {
+            _javaObject = bridge.loadClass("java.lang.Object").javaClass;
+            _M_toString = new JavaMethod(_javaObject, "toString", "()Ljava/lang/String;");
+        }
 
 
         /// <summary>

@@ -1,0 +1,17 @@
+namespace BridgeToJava
+{
+    public partial class JavaArray
+    {
+        public unsafe JavaArray(_jclass* arrayType, int size)
+        {
+            _arrayType = arrayType;
+            _size = size;
+            _oArray = Module.newObjectArray(Module.dh, arrayType, size);
+        }
+
+        public unsafe void setElement(_jobject* element, int pos)
+        {
+            Module.setObjectArrayElement(Module.dh, _oArray, pos, element);
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BridgeToJava
+{
+    public partial class JavaMethod
+    {
+        /// <summary>
+        /// A method of the class found by its name and JNI signature.
+        /// </summary>
+        public unsafe JavaMethod(_jclass* parent, string name, string signature)
+        {
+            _parent = parent;
+            _mName = name;
+            _signature = signature;
+            IntPtr pName = Marshal.StringToHGlobalAnsi(name);
+            IntPtr pSignature = Marshal.StringToHGlobalAnsi(signature);
+            _methodId = Module.getMethodId(Module.dh, parent, (sbyte*) pName, (sbyte*) pSignature);
+            Marshal.FreeHGlobal(pName);
+            Marshal.FreeHGlobal(pSignature);
+            _myMethod = Module.toReflectedMethod(Module.dh, parent, _methodId);
+        }
+
+        /// <summary>
+        /// A method of the class from its java.lang.reflect.Method.
+        /// </summary>
+        public unsafe JavaMethod(_jclass* parent, _jobject* method)
+        {
+            _parent = parent;
+            _myMethod = method;
+            _methodId = Module.fromReflectedMethod(Module.dh, method);
+            _mName = JavaString.toNetString((_jstring*) callByName(method, "getName", "()Ljava/lang/String;"));
+        }
+
+        private static unsafe _jobject* callByName(_jobject* @object, string name, string signature)
+        {
+            JavaMethod method = new JavaMethod(Module.getObjectClass(Module.dh, @object), name, signature);
+            return Module.callObjectMethod(Module.dh, @object, method.methodId);
+        }
+
+        /// <summary>
+        /// Reads the return type's class and name; void is the only type not returned as an object.
+        /// </summary>
+        private unsafe void getReturnType()
+        {
+            _methClassRetType = callByName(_myMethod, "getReturnType", "()Ljava/lang/Class;");
+            _retStrType = JavaString.toNetString((_jstring*) callByName(_methClassRetType, "getName", "()Ljava/lang/String;"));
+            _retType = (int) (_retStrType == "void" ? JavaClass.JAVA_JNI_TYPES.JNI_TYPE_VOID : JavaClass.JAVA_JNI_TYPES.JNI_TYPE_OBJECT);
+        }
+
+        /// <summary>
+        /// Calls the method on instance with argc object arguments at argv; a void method gives null.
+        /// </summary>
+        private unsafe _jobject* internalCall(_jobject* instance, int argc, nint argv)
+        {
+            _jobject** args = (_jobject**) argv;
+            _jobject* parm1 = argc > 0 ? args[0] : null;
+            _jobject* parm2 = argc > 1 ? args[1] : null;
+            getStringReturnType();
+            if (_retType == (int) JavaClass.JAVA_JNI_TYPES.JNI_TYPE_VOID)
+            {
+                Module.callVoidMethod(Module.dh, instance, _methodId, parm1, parm2);
+                return null;
+            }
+            return Module.callObjectMethod(Module.dh, instance, _methodId, parm1, parm2);
+        }
+
+        /// <summary>
+        /// The Java method's own toString, such as "public int java.lang.String.length()".
+        /// </summary>
+        public unsafe override string ToString()
+        {
+            return JavaString.toNetString((_jstring*) callByName(_myMethod, "toString", "()Ljava/lang/String;"));
+        }
+    }
+}
