@@ -18,7 +18,6 @@ namespace BridgeToJava
             _methodId = Module.getMethodId(Module.dh, parent, (sbyte*) pName, (sbyte*) pSignature);
             Marshal.FreeHGlobal(pName);
             Marshal.FreeHGlobal(pSignature);
-            _myMethod = Module.toReflectedMethod(Module.dh, parent, _methodId);
         }
 
         /// <summary>
@@ -29,13 +28,22 @@ namespace BridgeToJava
             _parent = parent;
             _myMethod = method;
             _methodId = Module.fromReflectedMethod(Module.dh, method);
-            _mName = JavaString.toNetString((_jstring*) callByName(method, "getName", "()Ljava/lang/String;"));
+            _mName = JavaClass.getStringAccessorValue(method, methodOf(method, "getName", "()Ljava/lang/String;"));
         }
 
-        private static unsafe _jobject* callByName(_jobject* @object, string name, string signature)
+        private static unsafe _jmethodID* methodOf(_jobject* @object, string name, string signature)
         {
-            JavaMethod method = new JavaMethod(Module.getObjectClass(Module.dh, @object), name, signature);
-            return Module.callObjectMethod(Module.dh, @object, method.methodId);
+            return new JavaMethod(Module.getObjectClass(Module.dh, @object), name, signature).methodId;
+        }
+
+        /// <summary>
+        /// The java.lang.reflect.Method, made on first use for a method found by name.
+        /// </summary>
+        private unsafe _jobject* reflectedMethod()
+        {
+            if (_myMethod == null)
+                _myMethod = Module.toReflectedMethod(Module.dh, _parent, _methodId);
+            return _myMethod;
         }
 
         /// <summary>
@@ -43,8 +51,9 @@ namespace BridgeToJava
         /// </summary>
         private unsafe void getReturnType()
         {
-            _methClassRetType = callByName(_myMethod, "getReturnType", "()Ljava/lang/Class;");
-            _retStrType = JavaString.toNetString((_jstring*) callByName(_methClassRetType, "getName", "()Ljava/lang/String;"));
+            _jobject* method = reflectedMethod();
+            _methClassRetType = Module.callObjectMethod(Module.dh, method, methodOf(method, "getReturnType", "()Ljava/lang/Class;"));
+            _retStrType = JavaClass.getStringAccessorValue(_methClassRetType, methodOf(_methClassRetType, "getName", "()Ljava/lang/String;"));
             _retType = (int) (_retStrType == "void" ? JavaClass.JAVA_JNI_TYPES.JNI_TYPE_VOID : JavaClass.JAVA_JNI_TYPES.JNI_TYPE_OBJECT);
         }
 
@@ -70,7 +79,8 @@ namespace BridgeToJava
         /// </summary>
         public unsafe override string ToString()
         {
-            return JavaString.toNetString((_jstring*) callByName(_myMethod, "toString", "()Ljava/lang/String;"));
+            _jobject* method = reflectedMethod();
+            return JavaClass.getStringAccessorValue(method, methodOf(method, "toString", "()Ljava/lang/String;"));
         }
     }
 }
