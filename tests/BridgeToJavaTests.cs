@@ -90,6 +90,7 @@ namespace Tests
             Assert.Equal("CsTester missing args : className expected\n", Jvm.CsTester(null));
             Assert.EndsWith("\nno.such.Clazz class not found\n", Jvm.CsTester(null, "no.such.Clazz"));
             Assert.Equal("Unable to load the JVM library: /nowhere/libjvm.so: cannot open shared object file: No such file or directory\n", Jvm.CsTester("/nowhere/libjvm.so", "java.lang.String"));
+            Assert.Equal("Unable to load the JVM library: /nowhere/" + new string('x', 120) + "/libjvm.so: cannot op\n", Jvm.CsTester("/nowhere/" + new string('x', 120) + "/libjvm.so", "java.lang.String"));
         }
     }
 
@@ -102,6 +103,7 @@ namespace Tests
             {
                 Assert.Null(Jvm.Bridge.loadClass("no.such.Clazz"));
                 Assert.True(Module.exceptionOccurred(Module.dh) == null);
+                Assert.Null(Jvm.Bridge.loadClass(new string('a', 150)));
                 JavaClass jc = Jvm.Bridge.loadClass("java.lang.StringBuilder");
                 Assert.Equal("class java.lang.StringBuilder", jc.ToString());
                 Assert.Equal("java/lang/StringBuilder", JavaClass.nameToJava("java.lang.StringBuilder"));

@@ -222,11 +222,12 @@ internal partial class Module
     {
       *((sbyte*) self + 12) = (sbyte) 1;
       // Without a reason the text is copied as is; with one it is used as a format holding the
-      // reason. The message buffer starts at offset 13 and its length is not checked here.
+      // reason. The message starts at offset 13 and may run on over the class name area, which
+      // a failed machine doesn't use, but is cut before the JNIEnv pointer at offset 196.
       if (reason == null)
         Module.strcpy((sbyte*) ((nint) self + 13), pszError);
       else
-        Module.sprintf((sbyte*) ((nint) self + 13), pszError, reason);
+        Module.snprintf((sbyte*) ((nint) self + 13), 183U, pszError, reason);
       // Returns the stored message itself, the same address getErrorMessage gives, so callers see
       // it change on the next error.
       nint num = (nint) self + 13;
@@ -240,11 +241,11 @@ internal partial class Module
     public static unsafe void setJniClassName(VirtualJavaMachine*self, sbyte*pClassName)
     {
       int num1 = 0;
-      int num2 = (int) Module.strlen(pClassName);
+      // At most 99 bytes are copied, so a longer name is cut short and stays terminated.
+      int num2 = Math.Min((int) Module.strlen(pClassName), 99);
       // Zeroing the whole area first leaves the copied name terminated, since the loop copies no
       // terminator.
       Module.memset((void*) ((nint) self + 93), 0, 100U);
-      // The loop copies strlen bytes with no bound against the 100-byte area.
       while (num1 < num2)
       {
         // Character 46 is '.', character 47 is '/'.

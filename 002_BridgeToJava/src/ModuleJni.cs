@@ -10,7 +10,7 @@ internal partial class Module
     public static unsafe VirtualJavaMachine* dh;
 
     [DllImport("libc")]
-    public static unsafe extern int sprintf(sbyte* buffer, sbyte* format, sbyte* p0);
+    public static unsafe extern int snprintf(sbyte* buffer, nuint size, sbyte* format, sbyte* p0);
 
     [DllImport("libc")]
     private static unsafe extern HINSTANCE__* dlopen(sbyte* file, int mode);

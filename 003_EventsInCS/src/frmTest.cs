@@ -306,7 +306,7 @@ namespace EventsInCS
 				if(f.ShowDialog() == DialogResult.OK)
 					((SpecialLabel)sender).Caption = f.InputText;
 				
-				f.Close();
+				f.Dispose();
 			}
 		}
 

@@ -81,12 +81,8 @@ namespace DynamicCompilation
         {
             object oRetVal = null;
 
-            // get a reference to the object to invoke
-            object objInstance = this.oAssembly_.CreateInstance(sObjectName);
-            // Relies on CreateInstance having found the class; it returns null for an unknown
-            // name, so the call below would throw. The class also needs a public parameterless
-            // constructor, even though only a static method is called.
-            Type myType = objInstance.GetType();
+            // get a reference to the class; an unknown name throws TypeLoadException
+            Type myType = this.oAssembly_.GetType(sObjectName, true);
 
             // get a reference to the method to fire
             MethodInfo myMethod = null;
@@ -97,7 +93,7 @@ namespace DynamicCompilation
             myMethod = myType.GetMethod(sMethod, bindingFlags);
 
             // invoke method
-            oRetVal = myMethod.Invoke(objInstance, oArguments);
+            oRetVal = myMethod.Invoke(null, oArguments);
             return oRetVal;
         }
         #endregion

@@ -51,11 +51,11 @@ namespace SOAExample.Services.Mapping{
 
 				WebRequest myWebRequest = WebRequest.Create(targetURL);
 
-				// call the Yahoo API service and get the response
-				WebResponse myWebResponse = myWebRequest.GetResponse();
-
-				// deserialize the Yahoo response - note that no error handling is performed here due to the brevity of the test code
-				ResultSet resultSet = (ResultSet)resultSetXmlSerializer.Deserialize(myWebResponse.GetResponseStream());
+				// call the Yahoo API service and get the response, closed once it is read
+				ResultSet resultSet;
+				using(WebResponse myWebResponse = myWebRequest.GetResponse())
+					// deserialize the Yahoo response - note that no error handling is performed here due to the brevity of the test code
+					resultSet = (ResultSet)resultSetXmlSerializer.Deserialize(myWebResponse.GetResponseStream());
 
 				// Only the first match is used. If the response has no Result elements, this index
 				// throws, and the catch below turns that into a geocode failure.
