@@ -76,13 +76,13 @@ internal partial class Module
     {
       // Every JNI wrapper reads the environment pointer at offset 196 of the machine block and
       // passes it first; the trailing 0 asks for no initial element value.
-      _jobjectArray* result = dm(*(nint*) ((nint) self + 196), size, type, 0);
+      _jobjectArray* result = NewObjectArray(*(nint*) ((nint) self + 196), size, type, 0);
       return result;
     }
 
     public static unsafe void setObjectArrayElement(VirtualJavaMachine*self, _jobjectArray*array, int pos, _jobject*element)
     {
-      dn(*(nint*) ((nint) self + 196), array, pos, element);
+      SetObjectArrayElement(*(nint*) ((nint) self + 196), array, pos, element);
     }
 
     public static unsafe sbyte* getVmErrorMessage(VmError*self)
@@ -114,104 +114,104 @@ internal partial class Module
 
     public static unsafe _jthrowable* exceptionOccurred(VirtualJavaMachine*self)
     {
-      _jthrowable* result = dx(*(nint*) ((nint) self + 196));
+      _jthrowable* result = ExceptionOccurred(*(nint*) ((nint) self + 196));
       return result;
     }
 
     public static unsafe void exceptionClear(VirtualJavaMachine*self)
     {
-      dy(*(nint*) ((nint) self + 196));
+      ExceptionClear(*(nint*) ((nint) self + 196));
     }
 
     public static unsafe _jobject* newObject(VirtualJavaMachine*self, _jclass*classz, _jmethodID*constructor, sbyte*args)
     {
-      _jobject* result = dz(*(nint*) ((nint) self + 196), classz, constructor, args);
+      _jobject* result = NewObjectA(*(nint*) ((nint) self + 196), classz, constructor, args);
       return result;
     }
 
     public static unsafe _jmethodID* getMethodId(VirtualJavaMachine*self, _jclass*classz, sbyte*pMName, sbyte*sig)
     {
-      _jmethodID* result = eb(*(nint*) ((nint) self + 196), classz, pMName, sig);
+      _jmethodID* result = GetMethodID(*(nint*) ((nint) self + 196), classz, pMName, sig);
       return result;
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId)
     {
-      _jobject* result = fi(*(nint*) ((nint) self + 196), @object, methodId);
+      _jobject* result = CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId);
       return result;
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1)
     {
-      _jobject* result = fi(*(nint*) ((nint) self + 196), @object, methodId, parm1);
+      _jobject* result = CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1);
       return result;
     }
 
     public static unsafe void callStaticVoidMethod(VirtualJavaMachine*self, _jclass*clazz, _jmethodID*methodId, _jobject*parm1)
     {
-      fj(*(nint*) ((nint) self + 196), clazz, methodId, parm1);
+      CallStaticVoidMethodA(*(nint*) ((nint) self + 196), clazz, methodId, parm1);
     }
 
     public static unsafe _jclass* getObjectClass(VirtualJavaMachine*self, _jobject*@object)
     {
-      _jclass* result = ea(*(nint*) ((nint) self + 196), @object);
+      _jclass* result = GetObjectClass(*(nint*) ((nint) self + 196), @object);
       return result;
     }
 
     public static unsafe int getArrayLength(VirtualJavaMachine*self, _jobject*array)
     {
-      int result = ec(*(nint*) ((nint) self + 196), (_jarray*) array);
+      int result = GetArrayLength(*(nint*) ((nint) self + 196), (_jarray*) array);
       return result;
     }
 
     public static unsafe _jobject* getObjectArrayElement(VirtualJavaMachine*self, _jobject*array, int pos)
     {
-      _jobject* result = ed(*(nint*) ((nint) self + 196), (_jobjectArray*) array, pos);
+      _jobject* result = GetObjectArrayElement(*(nint*) ((nint) self + 196), (_jobjectArray*) array, pos);
       return result;
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1, _jobject*parm2)
     {
-      _jobject* result = fi(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2);
+      _jobject* result = CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2);
       return result;
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1, _jobject*parm2, _jobject*parm3)
     {
-      _jobject* result = fi(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2, parm3);
+      _jobject* result = CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2, parm3);
       return result;
     }
 
     public static unsafe void callVoidMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId)
     {
-      fk(*(nint*) ((nint) self + 196), @object, methodId);
+      CallVoidMethodA(*(nint*) ((nint) self + 196), @object, methodId);
     }
 
     public static unsafe void callVoidMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1)
     {
-      fk(*(nint*) ((nint) self + 196), @object, methodId, parm1);
+      CallVoidMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1);
     }
 
     public static unsafe void callVoidMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1, _jobject*parm2)
     {
-      fk(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2);
+      CallVoidMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2);
     }
 
     public static unsafe _jmethodID* fromReflectedMethod(VirtualJavaMachine*self, _jobject*method)
     {
-      _jmethodID* result = en(*(nint*) ((nint) self + 196), method);
+      _jmethodID* result = FromReflectedMethod(*(nint*) ((nint) self + 196), method);
       return result;
     }
 
     public static unsafe _jobject* toReflectedMethod(VirtualJavaMachine*self, _jclass*cls, _jmethodID*methodId)
     {
-      _jobject* result = eo(*(nint*) ((nint) self + 196), cls, methodId, 0);
+      _jobject* result = ToReflectedMethod(*(nint*) ((nint) self + 196), cls, methodId, 0);
       return result;
     }
 
     public static unsafe void getByteArrayRegion(VirtualJavaMachine*self, _jbyteArray*array, int start, int len, sbyte*buff)
     {
-      es(*(nint*) ((nint) self + 196), array, start, len, buff);
+      GetByteArrayRegion(*(nint*) ((nint) self + 196), array, start, len, buff);
     }
 
     /// <summary>
@@ -259,7 +259,7 @@ internal partial class Module
 
     public static unsafe _jmethodID* getStaticMethodId(VirtualJavaMachine*self, _jclass*classz, sbyte*pMName, sbyte*sig)
     {
-      _jmethodID* result = ev(*(nint*) ((nint) self + 196), classz, pMName, sig);
+      _jmethodID* result = GetStaticMethodID(*(nint*) ((nint) self + 196), classz, pMName, sig);
       return result;
     }
 
@@ -277,7 +277,7 @@ internal partial class Module
       // Offset 204 holds the virtual machine handle; zero means none was created, so nothing is
       // destroyed.
       if (*(nint*) ((nint) self + 204) != 0)
-        fd(*(nint*) ((nint) self + 204));
+        DestroyJavaVM(*(nint*) ((nint) self + 204));
     }
 
     /// <summary>

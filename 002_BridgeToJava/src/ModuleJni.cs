@@ -101,66 +101,66 @@ internal partial class Module
     /// </summary>
     private static unsafe void* function(nint table, int index) => (*(void***) table)[index];
 
-    private static unsafe _jobjectArray* dm(nint env, int size, _jclass* type, nint init) =>
+    private static unsafe _jobjectArray* NewObjectArray(nint env, int size, _jclass* type, nint init) =>
       ((delegate* unmanaged[Cdecl]<nint, int, _jclass*, nint, _jobjectArray*>) function(env, 172))(env, size, type, init);
 
-    private static unsafe void dn(nint env, _jobjectArray* array, int pos, _jobject* element) =>
+    private static unsafe void SetObjectArrayElement(nint env, _jobjectArray* array, int pos, _jobject* element) =>
       ((delegate* unmanaged[Cdecl]<nint, _jobjectArray*, int, _jobject*, void>) function(env, 174))(env, array, pos, element);
 
-    private static unsafe _jthrowable* dx(nint env) =>
+    private static unsafe _jthrowable* ExceptionOccurred(nint env) =>
       ((delegate* unmanaged[Cdecl]<nint, _jthrowable*>) function(env, 15))(env);
 
-    private static unsafe void dy(nint env) =>
+    private static unsafe void ExceptionClear(nint env) =>
       ((delegate* unmanaged[Cdecl]<nint, void>) function(env, 17))(env);
 
-    // NewObjectA: args points at the constructor's arguments as jvalues.
-    private static unsafe _jobject* dz(nint env, _jclass* classz, _jmethodID* constructor, sbyte* args) =>
+    // args points at the constructor's arguments as jvalues.
+    private static unsafe _jobject* NewObjectA(nint env, _jclass* classz, _jmethodID* constructor, sbyte* args) =>
       ((delegate* unmanaged[Cdecl]<nint, _jclass*, _jmethodID*, sbyte*, _jobject*>) function(env, 30))(env, classz, constructor, args);
 
-    private static unsafe _jclass* ea(nint env, _jobject* @object) =>
+    private static unsafe _jclass* GetObjectClass(nint env, _jobject* @object) =>
       ((delegate* unmanaged[Cdecl]<nint, _jobject*, _jclass*>) function(env, 31))(env, @object);
 
-    private static unsafe _jmethodID* eb(nint env, _jclass* classz, sbyte* pMName, sbyte* sig) =>
+    private static unsafe _jmethodID* GetMethodID(nint env, _jclass* classz, sbyte* pMName, sbyte* sig) =>
       ((delegate* unmanaged[Cdecl]<nint, _jclass*, sbyte*, sbyte*, _jmethodID*>) function(env, 33))(env, classz, pMName, sig);
 
-    private static unsafe int ec(nint env, _jarray* array) =>
+    private static unsafe int GetArrayLength(nint env, _jarray* array) =>
       ((delegate* unmanaged[Cdecl]<nint, _jarray*, int>) function(env, 171))(env, array);
 
-    private static unsafe _jobject* ed(nint env, _jobjectArray* array, int pos) =>
+    private static unsafe _jobject* GetObjectArrayElement(nint env, _jobjectArray* array, int pos) =>
       ((delegate* unmanaged[Cdecl]<nint, _jobjectArray*, int, _jobject*>) function(env, 173))(env, array, pos);
 
-    private static unsafe _jmethodID* en(nint env, _jobject* method) =>
+    private static unsafe _jmethodID* FromReflectedMethod(nint env, _jobject* method) =>
       ((delegate* unmanaged[Cdecl]<nint, _jobject*, _jmethodID*>) function(env, 7))(env, method);
 
-    private static unsafe _jobject* eo(nint env, _jclass* cls, _jmethodID* methodId, byte isStatic) =>
+    private static unsafe _jobject* ToReflectedMethod(nint env, _jclass* cls, _jmethodID* methodId, byte isStatic) =>
       ((delegate* unmanaged[Cdecl]<nint, _jclass*, _jmethodID*, byte, _jobject*>) function(env, 9))(env, cls, methodId, isStatic);
 
-    private static unsafe void es(nint env, _jbyteArray* array, int start, int len, sbyte* buff) =>
+    private static unsafe void GetByteArrayRegion(nint env, _jbyteArray* array, int start, int len, sbyte* buff) =>
       ((delegate* unmanaged[Cdecl]<nint, _jbyteArray*, int, int, sbyte*, void>) function(env, 200))(env, array, start, len, buff);
 
-    private static unsafe _jmethodID* ev(nint env, _jclass* classz, sbyte* pMName, sbyte* sig) =>
+    private static unsafe _jmethodID* GetStaticMethodID(nint env, _jclass* classz, sbyte* pMName, sbyte* sig) =>
       ((delegate* unmanaged[Cdecl]<nint, _jclass*, sbyte*, sbyte*, _jmethodID*>) function(env, 113))(env, classz, pMName, sig);
 
-    // The Call...MethodA forms: the unused trailing arguments are never read by the JVM.
-    private static unsafe _jobject* fi(nint env, _jobject* @object, _jmethodID* methodId, _jobject* parm1 = null, _jobject* parm2 = null, _jobject* parm3 = null)
+    // The unused trailing arguments are never read by the JVM.
+    private static unsafe _jobject* CallObjectMethodA(nint env, _jobject* @object, _jmethodID* methodId, _jobject* parm1 = null, _jobject* parm2 = null, _jobject* parm3 = null)
     {
       _jobject** args = stackalloc _jobject*[3] { parm1, parm2, parm3 };
       return ((delegate* unmanaged[Cdecl]<nint, _jobject*, _jmethodID*, _jobject**, _jobject*>) function(env, 36))(env, @object, methodId, args);
     }
 
-    private static unsafe void fj(nint env, _jclass* clazz, _jmethodID* methodId, _jobject* parm1)
+    private static unsafe void CallStaticVoidMethodA(nint env, _jclass* clazz, _jmethodID* methodId, _jobject* parm1)
     {
       _jobject** args = stackalloc _jobject*[1] { parm1 };
       ((delegate* unmanaged[Cdecl]<nint, _jclass*, _jmethodID*, _jobject**, void>) function(env, 143))(env, clazz, methodId, args);
     }
 
-    private static unsafe void fk(nint env, _jobject* @object, _jmethodID* methodId, _jobject* parm1 = null, _jobject* parm2 = null)
+    private static unsafe void CallVoidMethodA(nint env, _jobject* @object, _jmethodID* methodId, _jobject* parm1 = null, _jobject* parm2 = null)
     {
       _jobject** args = stackalloc _jobject*[2] { parm1, parm2 };
       ((delegate* unmanaged[Cdecl]<nint, _jobject*, _jmethodID*, _jobject**, void>) function(env, 63))(env, @object, methodId, args);
     }
 
-    // DestroyJavaVM, the fourth entry of the JavaVM table.
-    private static unsafe int fd(nint vm) =>
+    // The fourth entry of the JavaVM table.
+    private static unsafe int DestroyJavaVM(nint vm) =>
       ((delegate* unmanaged[Cdecl]<nint, int>) function(vm, 3))(vm);
 }
