@@ -102,7 +102,7 @@ namespace Tests
             Jvm.Run(() =>
             {
                 Assert.Null(Jvm.Bridge.loadClass("no.such.Clazz"));
-                Assert.True(Module.exceptionOccurred(Module.dh) == null);
+                Assert.True(Module.exceptionOccurred(Module.currentJvm) == null);
                 Assert.Null(Jvm.Bridge.loadClass(new string('a', 150)));
                 JavaClass jc = Jvm.Bridge.loadClass("java.lang.StringBuilder");
                 Assert.Equal("class java.lang.StringBuilder", jc.ToString());
@@ -140,9 +140,9 @@ namespace Tests
                 Assert.Equal("", JavaString.toNetString(JavaString.toJavaString("")));
 
                 JavaArray array = JavaArray.buildStringArray(2, new[] { "one", "two" });
-                Assert.Equal(2, Module.getArrayLength(Module.dh, (_jobject*) array.array));
-                Assert.Equal("two", JavaString.toNetString((_jstring*) Module.getObjectArrayElement(Module.dh, (_jobject*) array.array, 1)));
-                Assert.Equal(0, Module.getArrayLength(Module.dh, (_jobject*) JavaArray.buildStringArray(0, new string[0]).array));
+                Assert.Equal(2, Module.getArrayLength(Module.currentJvm, (_jobject*) array.array));
+                Assert.Equal("two", JavaString.toNetString((_jstring*) Module.getObjectArrayElement(Module.currentJvm, (_jobject*) array.array, 1)));
+                Assert.Equal(0, Module.getArrayLength(Module.currentJvm, (_jobject*) JavaArray.buildStringArray(0, new string[0]).array));
             });
         }
 

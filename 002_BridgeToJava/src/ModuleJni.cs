@@ -7,7 +7,7 @@ internal partial class Module
     /// <summary>
     /// The machine that JavaBridge.init created; every wrapper call of the bridge goes through it.
     /// </summary>
-    public static unsafe VirtualJavaMachine* dh;
+    public static unsafe VirtualJavaMachine* currentJvm;
 
     [DllImport("libc")]
     public static unsafe extern int snprintf(sbyte* buffer, nuint size, sbyte* format, sbyte* p0);

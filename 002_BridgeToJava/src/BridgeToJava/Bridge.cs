@@ -133,10 +133,10 @@ namespace BridgeToJava
         public unsafe ArrayList introspectMethods()
         {
             ArrayList methods = new ArrayList();
-            _jobject* array = Module.callObjectMethod(Module.dh, (_jobject*) _myClass, _M_getDeclaredMethods.methodId);
-            int count = Module.getArrayLength(Module.dh, array);
+            _jobject* array = Module.callObjectMethod(Module.currentJvm, (_jobject*) _myClass, _M_getDeclaredMethods.methodId);
+            int count = Module.getArrayLength(Module.currentJvm, array);
             for (int i = 0; i < count; i++)
-                methods.Add(new JavaMethod(_myClass, Module.getObjectArrayElement(Module.dh, array, i)));
+                methods.Add(new JavaMethod(_myClass, Module.getObjectArrayElement(Module.currentJvm, array, i)));
             return methods;
         }
 
@@ -146,7 +146,7 @@ namespace BridgeToJava
         public unsafe _jobject* instanciateBean()
         {
             JavaMethod constructor = new JavaMethod(_myClass, "<init>", "()V");
-            return Module.newObject(Module.dh, _myClass, constructor.methodId, null);
+            return Module.newObject(Module.currentJvm, _myClass, constructor.methodId, null);
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace BridgeToJava
         public static unsafe string getStringAccessorValue(_jobject* @object, _jmethodID* methodId)
         {
             // The null fourth argument is passed as the method's single object argument.
-            _jobject* newJavaString = Module.callObjectMethod(Module.dh, @object, methodId, null);   
+            _jobject* newJavaString = Module.callObjectMethod(Module.currentJvm, @object, methodId, null);   
             string netString =  JavaString.toNetString((_jstring *)newJavaString);
             return netString;
         }
@@ -232,7 +232,7 @@ namespace BridgeToJava
             _jbyteArray *jInstance = (_jbyteArray *) 0;
             string returnValue = null;
 
-            psMachine = Module.dh;
+            psMachine = Module.currentJvm;
             // Takes the string's bytes through the cached getBytes method, so the text follows
             // that method's encoding.
             jInstance = (_jbyteArray*)(Module.callObjectMethod(psMachine, (_jobject *) jstr, _M_getBytes.methodId, null));            
@@ -261,10 +261,10 @@ namespace BridgeToJava
            // The bytes follow the default code page, as toNetString reads them back.
            IntPtr szChars = Marshal.StringToHGlobalAnsi(nstr);
            int count = (int) Module.strlen((sbyte*) szChars);
-           _jbyteArray* bytes = Module.newByteArray(Module.dh, count);
-           Module.setByteArrayRegion(Module.dh, bytes, 0, count, (sbyte*) szChars);
+           _jbyteArray* bytes = Module.newByteArray(Module.currentJvm, count);
+           Module.setByteArrayRegion(Module.currentJvm, bytes, 0, count, (sbyte*) szChars);
            Marshal.FreeHGlobal(szChars);
-           jInstance = (_jstring*) Module.newObject(Module.dh, _stringClass, _M_newFromBytes.methodId, (sbyte*) &bytes);
+           jInstance = (_jstring*) Module.newObject(Module.currentJvm, _stringClass, _M_newFromBytes.methodId, (sbyte*) &bytes);
            return (jInstance);
         }
     }   // JavaString
@@ -382,7 +382,7 @@ namespace BridgeToJava
                 _pJvm = null;
                 throw new JavaBridgeException(reason);
             }
-            Module.dh = _pJvm;
+            Module.currentJvm = _pJvm;
             JavaClass.initClassCache(this);
             JavaString.initStringCache(this);
             JavaObject.initObjectCache(this);
@@ -394,11 +394,11 @@ namespace BridgeToJava
         public unsafe JavaClass loadClass(string name)
         {
             IntPtr pName = Marshal.StringToHGlobalAnsi(name);
-            _jclass* myClass = Module.findClass(Module.dh, (sbyte*) pName);
+            _jclass* myClass = Module.findClass(Module.currentJvm, (sbyte*) pName);
             Marshal.FreeHGlobal(pName);
             if (myClass == null)
             {
-                Module.exceptionClear(Module.dh);
+                Module.exceptionClear(Module.currentJvm);
                 return null;
             }
             return new JavaClass(myClass, name);

@@ -6,12 +6,12 @@ namespace BridgeToJava
         {
             _arrayType = arrayType;
             _size = size;
-            _oArray = Module.newObjectArray(Module.dh, arrayType, size);
+            _oArray = Module.newObjectArray(Module.currentJvm, arrayType, size);
         }
 
         public unsafe void setElement(_jobject* element, int pos)
         {
-            Module.setObjectArrayElement(Module.dh, _oArray, pos, element);
+            Module.setObjectArrayElement(Module.currentJvm, _oArray, pos, element);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace BridgeToJava
             _signature = signature;
             IntPtr pName = Marshal.StringToHGlobalAnsi(name);
             IntPtr pSignature = Marshal.StringToHGlobalAnsi(signature);
-            _methodId = Module.getMethodId(Module.dh, parent, (sbyte*) pName, (sbyte*) pSignature);
+            _methodId = Module.getMethodId(Module.currentJvm, parent, (sbyte*) pName, (sbyte*) pSignature);
             Marshal.FreeHGlobal(pName);
             Marshal.FreeHGlobal(pSignature);
         }
@@ -27,13 +27,13 @@ namespace BridgeToJava
         {
             _parent = parent;
             _myMethod = method;
-            _methodId = Module.fromReflectedMethod(Module.dh, method);
+            _methodId = Module.fromReflectedMethod(Module.currentJvm, method);
             _mName = JavaClass.getStringAccessorValue(method, methodOf(method, "getName", "()Ljava/lang/String;"));
         }
 
         private static unsafe _jmethodID* methodOf(_jobject* @object, string name, string signature)
         {
-            return new JavaMethod(Module.getObjectClass(Module.dh, @object), name, signature).methodId;
+            return new JavaMethod(Module.getObjectClass(Module.currentJvm, @object), name, signature).methodId;
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace BridgeToJava
         private unsafe _jobject* reflectedMethod()
         {
             if (_myMethod == null)
-                _myMethod = Module.toReflectedMethod(Module.dh, _parent, _methodId);
+                _myMethod = Module.toReflectedMethod(Module.currentJvm, _parent, _methodId);
             return _myMethod;
         }
 
@@ -52,7 +52,7 @@ namespace BridgeToJava
         private unsafe void getReturnType()
         {
             _jobject* method = reflectedMethod();
-            _methClassRetType = Module.callObjectMethod(Module.dh, method, methodOf(method, "getReturnType", "()Ljava/lang/Class;"));
+            _methClassRetType = Module.callObjectMethod(Module.currentJvm, method, methodOf(method, "getReturnType", "()Ljava/lang/Class;"));
             _retStrType = JavaClass.getStringAccessorValue(_methClassRetType, methodOf(_methClassRetType, "getName", "()Ljava/lang/String;"));
             _retType = (int) (_retStrType == "void" ? JavaClass.JAVA_JNI_TYPES.JNI_TYPE_VOID : JavaClass.JAVA_JNI_TYPES.JNI_TYPE_OBJECT);
         }
@@ -68,10 +68,10 @@ namespace BridgeToJava
             getStringReturnType();
             if (_retType == (int) JavaClass.JAVA_JNI_TYPES.JNI_TYPE_VOID)
             {
-                Module.callVoidMethod(Module.dh, instance, _methodId, parm1, parm2);
+                Module.callVoidMethod(Module.currentJvm, instance, _methodId, parm1, parm2);
                 return null;
             }
-            return Module.callObjectMethod(Module.dh, instance, _methodId, parm1, parm2);
+            return Module.callObjectMethod(Module.currentJvm, instance, _methodId, parm1, parm2);
         }
 
         /// <summary>
