@@ -76,8 +76,7 @@ internal partial class Module
     {
       // Every JNI wrapper reads the environment pointer at offset 196 of the machine block and
       // passes it first; the trailing 0 asks for no initial element value.
-      _jobjectArray* result = NewObjectArray(*(nint*) ((nint) self + 196), size, type, 0);
-      return result;
+      return NewObjectArray(*(nint*) ((nint) self + 196), size, type, 0);
     }
 
     public static unsafe void setObjectArrayElement(VirtualJavaMachine*self, _jobjectArray*array, int pos, _jobject*element)
@@ -89,8 +88,7 @@ internal partial class Module
     {
       // The first pointer-sized field of a VmError holds the message pointer; initVmError stores
       // it there.
-      sbyte* result = *(sbyte**) self;
-      return result;
+      return *(sbyte**) self;
     }
 
     [SpecialName]
@@ -107,15 +105,13 @@ internal partial class Module
       *(int*) ((nint) self + 4) = maxMarshall;
       // Buffer holds maxMarshall 4-byte slots, so maxMarshall 10 allocates 40 bytes; the count at
       // offset 0 starts at zero and the pointer sits at offset 8.
-      void* num = Module.@new((uint) (*(int*) ((nint) self + 4) * 4));
-      *(void**) ((nint) self + 8) = num;
+      *(void**) ((nint) self + 8) = Module.@new((uint) (*(int*) ((nint) self + 4) * 4));
       return self;
     }
 
     public static unsafe _jthrowable* exceptionOccurred(VirtualJavaMachine*self)
     {
-      _jthrowable* result = ExceptionOccurred(*(nint*) ((nint) self + 196));
-      return result;
+      return ExceptionOccurred(*(nint*) ((nint) self + 196));
     }
 
     public static unsafe void exceptionClear(VirtualJavaMachine*self)
@@ -125,26 +121,22 @@ internal partial class Module
 
     public static unsafe _jobject* newObject(VirtualJavaMachine*self, _jclass*classz, _jmethodID*constructor, sbyte*args)
     {
-      _jobject* result = NewObjectA(*(nint*) ((nint) self + 196), classz, constructor, args);
-      return result;
+      return NewObjectA(*(nint*) ((nint) self + 196), classz, constructor, args);
     }
 
     public static unsafe _jmethodID* getMethodId(VirtualJavaMachine*self, _jclass*classz, sbyte*pMName, sbyte*sig)
     {
-      _jmethodID* result = GetMethodID(*(nint*) ((nint) self + 196), classz, pMName, sig);
-      return result;
+      return GetMethodID(*(nint*) ((nint) self + 196), classz, pMName, sig);
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId)
     {
-      _jobject* result = CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId);
-      return result;
+      return CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId);
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1)
     {
-      _jobject* result = CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1);
-      return result;
+      return CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1);
     }
 
     public static unsafe void callStaticVoidMethod(VirtualJavaMachine*self, _jclass*clazz, _jmethodID*methodId, _jobject*parm1)
@@ -154,32 +146,27 @@ internal partial class Module
 
     public static unsafe _jclass* getObjectClass(VirtualJavaMachine*self, _jobject*@object)
     {
-      _jclass* result = GetObjectClass(*(nint*) ((nint) self + 196), @object);
-      return result;
+      return GetObjectClass(*(nint*) ((nint) self + 196), @object);
     }
 
     public static unsafe int getArrayLength(VirtualJavaMachine*self, _jobject*array)
     {
-      int result = GetArrayLength(*(nint*) ((nint) self + 196), (_jarray*) array);
-      return result;
+      return GetArrayLength(*(nint*) ((nint) self + 196), (_jarray*) array);
     }
 
     public static unsafe _jobject* getObjectArrayElement(VirtualJavaMachine*self, _jobject*array, int pos)
     {
-      _jobject* result = GetObjectArrayElement(*(nint*) ((nint) self + 196), (_jobjectArray*) array, pos);
-      return result;
+      return GetObjectArrayElement(*(nint*) ((nint) self + 196), (_jobjectArray*) array, pos);
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1, _jobject*parm2)
     {
-      _jobject* result = CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2);
-      return result;
+      return CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2);
     }
 
     public static unsafe _jobject* callObjectMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId, _jobject*parm1, _jobject*parm2, _jobject*parm3)
     {
-      _jobject* result = CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2, parm3);
-      return result;
+      return CallObjectMethodA(*(nint*) ((nint) self + 196), @object, methodId, parm1, parm2, parm3);
     }
 
     public static unsafe void callVoidMethod(VirtualJavaMachine*self, _jobject*@object, _jmethodID*methodId)
@@ -199,14 +186,12 @@ internal partial class Module
 
     public static unsafe _jmethodID* fromReflectedMethod(VirtualJavaMachine*self, _jobject*method)
     {
-      _jmethodID* result = FromReflectedMethod(*(nint*) ((nint) self + 196), method);
-      return result;
+      return FromReflectedMethod(*(nint*) ((nint) self + 196), method);
     }
 
     public static unsafe _jobject* toReflectedMethod(VirtualJavaMachine*self, _jclass*cls, _jmethodID*methodId)
     {
-      _jobject* result = ToReflectedMethod(*(nint*) ((nint) self + 196), cls, methodId, 0);
-      return result;
+      return ToReflectedMethod(*(nint*) ((nint) self + 196), cls, methodId, 0);
     }
 
     public static unsafe void getByteArrayRegion(VirtualJavaMachine*self, _jbyteArray*array, int start, int len, sbyte*buff)
@@ -220,7 +205,7 @@ internal partial class Module
     /// </summary>
     public static unsafe sbyte* setError(VirtualJavaMachine*self, sbyte*pszError, sbyte*reason)
     {
-      *((sbyte*) self + 12) = (sbyte) 1;
+      *((sbyte*) self + 12) = 1;
       // Without a reason the text is copied as is; with one it is used as a format holding the
       // reason. The message starts at offset 13 and may run on over the class name area, which
       // a failed machine doesn't use, but is cut before the JNIEnv pointer at offset 196.
@@ -230,8 +215,7 @@ internal partial class Module
         Module.snprintf((sbyte*) ((nint) self + 13), 183U, pszError, reason);
       // Returns the stored message itself, the same address getErrorMessage gives, so callers see
       // it change on the next error.
-      nint num = (nint) self + 13;
-      return (sbyte*) num;
+      return (sbyte*) self + 13;
     }
 
     /// <summary>
@@ -240,37 +224,34 @@ internal partial class Module
     /// </summary>
     public static unsafe void setJniClassName(VirtualJavaMachine*self, sbyte*pClassName)
     {
-      int num1 = 0;
+      int i = 0;
       // At most 99 bytes are copied, so a longer name is cut short and stays terminated.
-      int num2 = Math.Min((int) Module.strlen(pClassName), 99);
+      int length = Math.Min((int) Module.strlen(pClassName), 99);
       // Zeroing the whole area first leaves the copied name terminated, since the loop copies no
       // terminator.
       Module.memset((void*) ((nint) self + 93), 0, 100U);
-      while (num1 < num2)
+      while (i < length)
       {
-        // Character 46 is '.', character 47 is '/'.
-        if ((int) *(sbyte*) ((nint) pClassName + num1) == 46)
-          *((sbyte*) self + 93 + num1) = (sbyte) 47;
+        if (pClassName[i] == '.')
+          *((sbyte*) self + 93 + i) = (sbyte) '/';
         else
-          *((sbyte*) self + 93 + num1) = *(sbyte*) ((nint) pClassName + num1);
-        num1 = num1 + 1;
+          *((sbyte*) self + 93 + i) = pClassName[i];
+        i = i + 1;
       }
     }
 
     public static unsafe _jmethodID* getStaticMethodId(VirtualJavaMachine*self, _jclass*classz, sbyte*pMName, sbyte*sig)
     {
-      _jmethodID* result = GetStaticMethodID(*(nint*) ((nint) self + 196), classz, pMName, sig);
-      return result;
+      return GetStaticMethodID(*(nint*) ((nint) self + 196), classz, pMName, sig);
     }
 
     public static unsafe sbyte* getErrorMessage(VirtualJavaMachine*self)
     {
-      nint num = (nint) self + 13;
-      return (sbyte*) num;
+      return (sbyte*) self + 13;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    public static unsafe bool succeeded(VirtualJavaMachine*self) => *(sbyte*) ((nint) self + 12) == (sbyte) 0;
+    public static unsafe bool succeeded(VirtualJavaMachine*self) => *((sbyte*) self + 12) == 0;
 
     public static unsafe void destroyVirtualJavaMachine(VirtualJavaMachine*self)
     {
@@ -300,11 +281,10 @@ internal partial class Module
     /// </summary>
     public static unsafe void JVMterminate(void*pJvm)
     {
-      VirtualJavaMachine* jvm;
-      VirtualJavaMachine* target = jvm = (VirtualJavaMachine*) pJvm;
+      VirtualJavaMachine* jvm = (VirtualJavaMachine*) pJvm;
       if (jvm == null)
         return;
-      Module.deleteVirtualJavaMachine(target, 1U);
+      Module.deleteVirtualJavaMachine(jvm, 1U);
     }
 
     public static unsafe void* deleteVirtualJavaMachine(VirtualJavaMachine*self, uint flags)
@@ -312,7 +292,7 @@ internal partial class Module
       Module.destroyVirtualJavaMachine(self);
       // Bit 1 of flags decides whether the block is freed after the machine is destroyed, so flags
       // 0 only destroys it.
-      if (((int) flags & 1) != 0)
+      if ((flags & 1) != 0)
         Module.delete(self);
       return (void*) self;
     }
