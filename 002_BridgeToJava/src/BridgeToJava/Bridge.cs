@@ -72,8 +72,7 @@ namespace BridgeToJava
         /// <param name="instance">the instance of the method's class</param>
         public unsafe _jobject* call(_jobject* instance)    // the instance of the class
         {
-            _jobject* returnJFWObj = internalCall(instance, 0, 0);
-            return (returnJFWObj);
+            return internalCall(instance, 0, 0);
         }
     };    // class JavaMethod
 
@@ -156,8 +155,7 @@ namespace BridgeToJava
         {
             // The null fourth argument is passed as the method's single object argument.
             _jobject* newJavaString = Module.callObjectMethod(Module.currentJvm, @object, methodId, null);   
-            string netString =  JavaString.toNetString((_jstring *)newJavaString);
-            return netString;
+            return JavaString.toNetString((_jstring *)newJavaString);
         }
 
 
@@ -181,11 +179,9 @@ namespace BridgeToJava
         /// <param name="name"></param>
         public static string nameToJava(string name)
         {
-            StringBuilder str = null;  // will contain the name of the class
-            str = new StringBuilder(name);
+            StringBuilder str = new StringBuilder(name);  // will contain the name of the class
             str.Replace('.', '/');
-            string result = str.ToString();
-            return (result);
+            return str.ToString();
         }
 
         protected static JavaMethod _M_toString;
@@ -196,8 +192,7 @@ namespace BridgeToJava
         /// <returns></returns>
         public unsafe override string ToString()
         {
-            string result = JavaClass.getStringAccessorValue((_jobject *) _myClass, _M_toString.methodId);
-            return (result);
+            return JavaClass.getStringAccessorValue((_jobject *) _myClass, _M_toString.methodId);
         }
     }  // class JavaClass
 
@@ -229,7 +224,7 @@ namespace BridgeToJava
             sbyte* szChars;
             int count;
             VirtualJavaMachine *psMachine;
-            _jbyteArray *jInstance = (_jbyteArray *) 0;
+            _jbyteArray *jInstance = null;
             string returnValue = null;
 
             psMachine = Module.currentJvm;
@@ -257,15 +252,13 @@ namespace BridgeToJava
         /// <returns>a JAVA String.</returns>
         public static unsafe _jstring* toJavaString(string nstr)
         {
-           _jstring* jInstance = null;
            // The bytes follow the default code page, as toNetString reads them back.
            IntPtr szChars = Marshal.StringToHGlobalAnsi(nstr);
            int count = (int) Module.strlen((sbyte*) szChars);
            _jbyteArray* bytes = Module.newByteArray(Module.currentJvm, count);
            Module.setByteArrayRegion(Module.currentJvm, bytes, 0, count, (sbyte*) szChars);
            Marshal.FreeHGlobal(szChars);
-           jInstance = (_jstring*) Module.newObject(Module.currentJvm, _stringClass, _M_newFromBytes.methodId, (sbyte*) &bytes);
-           return (jInstance);
+           return (_jstring*) Module.newObject(Module.currentJvm, _stringClass, _M_newFromBytes.methodId, (sbyte*) &bytes);
         }
     }   // JavaString
 
@@ -293,7 +286,6 @@ namespace BridgeToJava
         {
             JavaArray newJavaArray = null;
             
-            newJavaArray = null;
             // With no arguments the array is empty.
             if (argc == 0)
             {
@@ -328,10 +320,9 @@ namespace BridgeToJava
         public void start()
         {
             DateTime d = DateTime.Now;
-            // Ticks are 100-nanosecond units, so dividing by 10000 gives milliseconds; casting to
-            // int wraps the large tick value, but the difference in stop stays right over short
-            // spans.
-            _started = (int)(d.Ticks / 10000);
+            // Casting to int wraps the large millisecond value, but the difference in stop stays
+            // right over short spans.
+            _started = (int)(d.Ticks / TimeSpan.TicksPerMillisecond);
         }
         
 
@@ -340,7 +331,7 @@ namespace BridgeToJava
             DateTime d = DateTime.Now;
             // elapsedMilli is only meaningful after start then stop; it reads 0 before stop is
             // called.
-            _elapsed = (int) (d.Ticks / 10000) - _started;
+            _elapsed = (int) (d.Ticks / TimeSpan.TicksPerMillisecond) - _started;
         }
         
 
@@ -475,8 +466,7 @@ namespace BridgeToJava
         /// <returns></returns>
         public unsafe override string ToString()
         {
-            string result = JavaClass.getStringAccessorValue(_myInstance, _M_toString.methodId);
-            return (result);
+            return JavaClass.getStringAccessorValue(_myInstance, _M_toString.methodId);
         }
     }  // class JavaObject
 
