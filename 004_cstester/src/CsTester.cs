@@ -11,7 +11,7 @@ namespace cstester
 		{
 			BridgeToJava.JavaBridge jb = new BridgeToJava.JavaBridge();
 
-                          BridgeToJava.JavaTimer cp = new BridgeToJava.JavaTimer();
+                          BridgeToJava.JavaTimer timer = new BridgeToJava.JavaTimer();
 			
 			try
 			{
@@ -28,26 +28,26 @@ namespace cstester
 
                                         // One timer is reused for every step, so each elapsed
                                         // value must be read before the next start.
-                                        cp.start();	
+                                        timer.start();	
 				jb.init(System.Configuration.ConfigurationSettings.AppSettings["CsTester.JvmPath"] ?? @"C:\jdk1.2.2\jre\bin\classic\jvm.dll", strCP);
-                                        cp.stop();
-				Console.WriteLine("JVM loaded in {0} ms", cp.elapsedMilli);
+                                        timer.stop();
+				Console.WriteLine("JVM loaded in {0} ms", timer.elapsedMilli);
 				
 				string strClass=args[0];
 
-                                        cp.start();
+                                        timer.start();
 				BridgeToJava.JavaClass jc = jb.loadClass(strClass);
-                                       cp.stop();
+                                       timer.stop();
        				// loadClass signals an unknown class by returning null, so that null is turned
        				// into an exception here.
        				if(null==jc)
 					throw new BridgeToJava.JavaBridgeException(strClass + " class not found");
-				Console.WriteLine("{0} class loaded in {1} ms ", strClass, cp.elapsedMilli );
+				Console.WriteLine("{0} class loaded in {1} ms ", strClass, timer.elapsedMilli );
 					
-                                        cp.start();
+                                        timer.start();
 				ArrayList l= jc.introspectMethods();
-                                        cp.stop();
-				Console.WriteLine("class M introspected in {0} ms ", cp.elapsedMilli);
+                                        timer.stop();
+				Console.WriteLine("class M introspected in {0} ms ", timer.elapsedMilli);
 			
 				foreach(BridgeToJava.JavaMethod jm in l)
 					Console.WriteLine("method : {0} ", jm.ToString());
